@@ -1,0 +1,11 @@
+namespace FlightsTracker.Enums
+{
+    public enum EApiType
+    {
+		/// <summary>
+		/// Selects which flight data API a request targets.
+		/// </summary>
+		Aware,
+		Stats
+    }
+}

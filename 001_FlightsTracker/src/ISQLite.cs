@@ -1,0 +1,14 @@
+using SQLite.Net;
+
+namespace FlightsTracker
+{
+    public interface ISQLite
+    {
+        /// <summary>
+        /// Three separate connections: user data, airports and airlines.
+        /// </summary>
+        SQLiteConnection GetConnection();
+        SQLiteConnection GetAirportConnection();
+        SQLiteConnection GetAirlineConnection();
+    }
+}

@@ -1,0 +1,14 @@
+using FlightsTracker;
+
+namespace FlightsTracker
+{
+	public class UIManager
+	{
+		/// <summary>
+		/// Empty.
+		/// </summary>
+		public UIManager()
+		{
+		}
+	}
+}
