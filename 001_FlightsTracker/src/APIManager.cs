@@ -6,9 +6,7 @@ using FlightsTracker;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prism.Mvvm;
-using PropertyChanged;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 namespace FlightsTracker
 {
     /*

@@ -1,7 +1,7 @@
 using FlightsTracker.Services;
 using FlightsTracker.ViewModels;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Prism.Navigation;
 using Prism.Unity;

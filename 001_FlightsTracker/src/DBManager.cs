@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SQLite.Net;
+using SQLite;
 using Xamarin.Forms;
 using System.Linq;
 namespace FlightsTracker

@@ -61,3 +61,14 @@ namespace FlightsTracker
         }
     }
 }
+
+namespace FlightsTracker
+{
+    public static class ExceptionExtensions
+    {
+        public static void TrackError(this Exception ex, string message)
+        {
+            ErrorsTracker.TrackError(ex, message);
+        }
+    }
+}

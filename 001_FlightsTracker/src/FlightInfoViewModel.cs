@@ -9,7 +9,6 @@ using Plugin.Geolocator.Abstractions;
 using FlightsTracker.Services;
 using FlightsTracker.Resources.Strings;
 using NGraphics;
-using Prism.AppModel;
 using FlightsTracker.Services.StatusBar;
 using FlightsTracker.Enums;
 using System.ComponentModel;
@@ -727,7 +726,7 @@ namespace FlightsTracker
             AOResult<FlightStatusResponse> trackResult;
 
             //track
-            if (_flightStatus.FlightStatuses[0].ApiType == EObtainingItemApiType.FlightStatus)
+            if (_flightStatus.FlightStatuses[0].ApiType == EApiType.Aware)
             {
                 trackResult = await _flightsService.GetFlightStatusByIDAsync(_flightStatus.FlightStatuses[0].flightNumber, _flightStatus.FlightStatuses[0].departureDate.dateLocal);
             }
@@ -750,7 +749,7 @@ namespace FlightsTracker
             }
 
             //flight info
-            if (_flightStatus.FlightStatuses[0].ApiType == EObtainingItemApiType.FlightStatus)
+            if (_flightStatus.FlightStatuses[0].ApiType == EApiType.Aware)
             {
                 var flightInfoResult = await _flightsService.GetAirlineFlightInfoAsync(_flightStatus?.FlightStatuses[0]?.faFlightID);
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace FlightsTracker
 {
-    [XamlFilePath("pages\\HelpPage.xaml")]
     public partial class HelpPage : ContentPage
     {
         // Initialises all different layouts via Xaml doc 

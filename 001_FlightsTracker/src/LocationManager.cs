@@ -14,8 +14,8 @@ namespace FlightsTracker
 		double latitude;
 		double longitude;
         private IGeolocator locator;
-		private readonly MemoryCache<string, Position> _positionCache
-		= new MemoryCache<string, Position>(TimeSpan.FromSeconds(30));
+		private readonly MemoryCache<string, Plugin.Geolocator.Abstractions.Position> _positionCache
+		= new MemoryCache<string, Plugin.Geolocator.Abstractions.Position>(TimeSpan.FromSeconds(30));
 
         public LocationManager()
         {
@@ -30,7 +30,7 @@ namespace FlightsTracker
                 locator = CrossGeolocator.Current;
                 // Asks for about 50-metre accuracy.
                 locator.DesiredAccuracy = 50;
-                Position position = await GetPositionAsync();
+                Plugin.Geolocator.Abstractions.Position position = await GetPositionAsync();
                 latitude = position.Latitude;
                 longitude = position.Longitude;
             }
@@ -50,7 +50,7 @@ namespace FlightsTracker
                 {
                     return;
                 }
-                Position position = await GetPositionAsync();
+                Plugin.Geolocator.Abstractions.Position position = await GetPositionAsync();
                 latitude = position.Latitude;
                 longitude = position.Longitude;
             }
@@ -75,7 +75,7 @@ namespace FlightsTracker
                 {
 					return latitude;
                 }
-                Position position = await GetPositionAsync();
+                Plugin.Geolocator.Abstractions.Position position = await GetPositionAsync();
                 latitude = position.Latitude;
             }
             catch (Exception ) { }
@@ -96,7 +96,7 @@ namespace FlightsTracker
 					return longitude;
                 }
 
-                Position position = await GetPositionAsync();
+                Plugin.Geolocator.Abstractions.Position position = await GetPositionAsync();
                 longitude = position.Longitude;
             }
             catch (Exception ) { }
@@ -126,7 +126,7 @@ namespace FlightsTracker
 			}
 			return (dist);
     	}
-		private Task<Position> GetPositionAsync()
+		private Task<Plugin.Geolocator.Abstractions.Position> GetPositionAsync()
         {
 			// One shared key with a 30-second lifetime, so getLatitude and getLongitude called
 			// together reuse one fix; each fix times out after ten seconds.

@@ -9,7 +9,6 @@ using FlightsTracker.Services;
 using FlightsTracker.Models;
 using FlightsTracker.Services.StatusBar;
 using Xamarin.Forms;
-using FlightsTracker.Services.TrackService;
 using FlightsTracker.Enums;
 using FlightsTracker.Converters;
 using System.Globalization;

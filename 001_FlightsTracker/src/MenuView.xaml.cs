@@ -17,7 +17,7 @@ namespace FlightsTracker
 				IsVisible = false;
 			};
 			menuAboutButton.Clicked += (sender, e) => {
-				Navigation.PushAsync(new AboutUsPage());
+				Navigation.PushAsync(new AboutUsView());
 				IsVisible = false;
 			};
 			menuHelpButton.Clicked += (sender, e) => {

@@ -8,7 +8,7 @@ using System.Reactive.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using SQLite.Net;
+using SQLite;
 
 
 using System.Linq;
@@ -137,7 +137,7 @@ namespace FlightsTracker
                 if (trackedFlightsInfo.arrivalTime != "---" && trackedFlightsInfo.arrivalTime != "")
                 {
                     System.DateTime now = System.DateTime.Now;
-                    now = Functions.getAfterMins(System.DateTime.Parse(trackedFlightsInfo.arrivalTime), Singleton.sharedInstance().setting.arrivalTime);
+                    var afterMins = Functions.getAfterMins(System.DateTime.Parse(trackedFlightsInfo.arrivalTime), Singleton.sharedInstance().setting.arrivalTime);
                 }
                
 
@@ -158,7 +158,7 @@ namespace FlightsTracker
                 if (trackedFlightsInfo.departureTime != "---" && trackedFlightsInfo.departureTime != "")
                 {
                     System.DateTime now = System.DateTime.Now;
-                    now = Functions.getAfterMins(System.DateTime.Parse(trackedFlightsInfo.departureTime), Singleton.sharedInstance().setting.departureTime);
+                    var afterMins = Functions.getAfterMins(System.DateTime.Parse(trackedFlightsInfo.departureTime), Singleton.sharedInstance().setting.departureTime);
                 }
                 
             }
@@ -560,7 +560,7 @@ namespace FlightsTracker
             }
 
 
-            List<Airline> filterlist = Singleton.sharedInstance().dbManager.FilterAirline(searchValue);
+            List<Airline> filterlist = Singleton.sharedInstance().dbManager.FilterAirline(searchValue).ToList();
 
             List<FilterDataModel> filterList = new List<FilterDataModel>();
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using FlightsTracker.Resources.Strings;
 using FlightsTracker.Services;
-using Xamarinos.AdMob.Forms.Abstractions;
 using Acr.UserDialogs;
 using Prism.Navigation;
 

@@ -12,7 +12,6 @@ using FlightsTracker.Models;
 using System.Threading.Tasks;
 using FlightsTracker.Services;
 using FlightsTracker.Helpers;
-using FlightsTracker.Messages;
 using FlightsTracker.Enum;
 using FlightsTracker.Enums;
 using FlightsTracker.Converters;

@@ -37,7 +37,7 @@ namespace FlightsTracker
                     bool isPurchase = await UserDialogs.Instance.ConfirmAsync("Sorry, this function locked. Do you want unlock it?", null, "Unlock", "Cancel");
                     if (isPurchase == true)
                     {
-                        PurchaseResult result = await Singleton.sharedInstance().BillingService.BuyProductAsync(Constants.InAppP_UnlockTravelPage);
+                        AOResult result = await Singleton.sharedInstance().BillingService.BuyProductAsync(Constants.InAppP_UnlockTravelPage);
                         if (result.IsSuccess)
                         {
                             // The unlock is saved only when the purchase succeeds; a cancelled or

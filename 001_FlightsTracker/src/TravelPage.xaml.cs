@@ -8,7 +8,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Internals;
 
-using Rg.Plugins.Popup.Services;
 
 namespace FlightsTracker {
 	

@@ -202,7 +202,7 @@ namespace FlightsTracker.Cells
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = 5
             };
-            mainLayoutFrame.SetDynamicResource(BackgroundColorProperty,"CardBackgroundColor");
+            mainLayoutFrame.SetDynamicResource(VisualElement.BackgroundColorProperty,"CardBackgroundColor");
 
             // Top padding of 19 with no bottom padding spaces consecutive cards apart.
             var mainLayout = new Grid

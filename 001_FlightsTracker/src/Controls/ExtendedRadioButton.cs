@@ -1,6 +1,5 @@
 using FlightsTracker.Converters;
 using FlightsTracker.Enums;
-using FlightsTracker.Interfaces;
 using FlightsTracker.Models;
 using FlightsTracker.Resources;
 using System.Collections.Generic;

@@ -29,7 +29,7 @@ namespace FlightsTracker.Controls
             }
         }
 
-        public override bool TouchesBegan(IEnumerable<Point> points)
+        public override bool TouchesBegan(IEnumerable<NGraphics.Point> points)
         {
             base.TouchesBegan(points);
             // Shows full opacity as soon as a touch starts, whether or not the button is selected.

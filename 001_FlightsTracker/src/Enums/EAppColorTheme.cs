@@ -7,6 +7,8 @@ namespace FlightsTracker.Enums
 	{
 		Original,
 		Dark,
-		Light
+		Light,
+		Auto,
+		None
 	}
 }

@@ -1,4 +1,4 @@
-using SQLite.Net;
+using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;

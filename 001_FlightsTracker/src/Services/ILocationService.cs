@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 namespace FlightsTracker.Services
 {
+    using Position = Plugin.Geolocator.Abstractions.Position;
     public interface ILocationService
     {
         /// <summary>

@@ -10,6 +10,7 @@ using AcrUserDialogs = Acr.UserDialogs;
 
 namespace FlightsTracker.Services
 {
+	using Position = Plugin.Geolocator.Abstractions.Position;
 	/// <summary>
 	/// Reads the device position after making sure location permission has been asked for; fixes
 	/// are cached for thirty seconds.

@@ -6,8 +6,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Akavache;
 using FlightsTracker.Enum;
-using FlightsTracker.Extensions.CacheExtension;
-using FlightsTracker.ViewModels.Base;
 using Prism.Unity;
 
 namespace FlightsTracker.Services

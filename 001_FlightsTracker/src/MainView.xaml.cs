@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace FlightsTracker
+{
+	public partial class MainView : BaseContentPage
+	{
+		public MainView()
+		{
+			InitializeComponent();
+		}
+	}
+}
