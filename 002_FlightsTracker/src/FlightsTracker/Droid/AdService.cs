@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Android.Gms.Ads;
 using Android.Gms.Ads.Reward;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FlightsTracker.Droid.AdService))]
 namespace FlightsTracker.Droid
 {
 	public class AdService : IAdService

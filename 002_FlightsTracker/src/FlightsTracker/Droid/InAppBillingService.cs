@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.InAppBilling;
 using Xamarin.InAppBilling.Utilities;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FlightsTracker.Droid.InAppBillingService))]
 namespace FlightsTracker.Droid
 {
 
@@ -119,7 +120,7 @@ namespace FlightsTracker.Droid
 					var pqs = new PurchaseModel
 					{
 						Id = p.ProductId,
-						PaymentType = EPaymentType.InAppBilling,
+						PaymentType = EPaymentType.NonConsumable,
 						Title = p.PurchaseToken
 					};
 					pps.Add(pqs);
@@ -130,7 +131,7 @@ namespace FlightsTracker.Droid
 					var pqs = new PurchaseModel
 					{
 						Id = p.ProductId,
-						PaymentType = EPaymentType.Subscription,
+						PaymentType = EPaymentType.Subscribe,
 						Title = p.PurchaseToken
 					};
 					pps.Add(pqs);

@@ -4,6 +4,21 @@ namespace FlightsTracker.Droid
 {
 	public partial class Resource
 	{
+		public class Layout
+		{
+			// aapt resource value: 0x7f030000
+			public const int Tabbar = 2130903040;
+			
+			// aapt resource value: 0x7f030001
+			public const int Toolbar = 2130903041;
+		}
+		
+		public class Style
+		{
+			// aapt resource value: 0x7f0a0000
+			public const int MainTheme = 2131361792;
+		}
+		
 		public class String
 		{
 			// aapt resource value: 0x7f080069

@@ -5,6 +5,7 @@ using Xamarin.Facebook;
 using Xamarin.Facebook.Share.Model;
 using Xamarin.Facebook.Share.Widget;
 
+[assembly: Xamarin.Forms.Dependency(typeof(FlightsTracker.Droid.ShareService))]
 namespace FlightsTracker.Droid
 {
 	public class ShareService : Object, IFacebookCallback, IShareService
