@@ -44,7 +44,7 @@ namespace FlightsTracker
                 {
                     FlightStatus dict = new FlightStatus();
                     var uri = new Uri("https://api.flightstats.com/flex/flightstatus/rest/v2/json/flight/status/" + flightId + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY");
-                    var response = await client.GetAsync(uri);
+                    var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                     if (response.IsSuccessStatusCode)
                     {
                         var content = await response.Content.ReadAsStringAsync();
@@ -87,7 +87,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/flight/status/" + airline + "/" + flight + "/dep/" + year + "/" + month + "/" + day + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&utc=false", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -123,7 +123,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/flight/status/" + airline + "/" + flight + "/arr/" + year + "/" + month + "/" + day + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&utc=false", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -159,7 +159,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/flight/tracks/" + airline + "/" + flight + "/dep/" + year + "/" + month + "/" + day + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&utc=true&includeFlightPlan=false&maxPositions=2", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -192,7 +192,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/flight/tracks/" + airline + "/" + flight + "/arr/" + year + "/" + month + "/" + day + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&utc=true&includeFlightPlan=false&maxPositions=2", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -226,7 +226,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/route/status/" + departureA + "/" + arrivalA + "/dep/" + year + "/" + month + "/" + day + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&hourOfDay=0&utc=true&numHours=24&maxFlights=50", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -256,7 +256,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/route/status/" + departureA + "/" + arrivalA + "/arr/" + year + "/" + month + "/" + day + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&hourOfDay=0&utc=true&numHours=24&maxFlights=50", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -291,7 +291,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/airport/status/" + airport + "/dep/" + year + "/" + month + "/" + day + "/" + hour + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&utc=true&numHours=6&maxFlights=50", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -321,7 +321,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://api.flightstats.com/flex/flightstatus/rest/v2/json/airport/status/" + airport + "/arr/" + year + "/" + month + "/" + day + "/" + hour + "?appId=YOUR_APP_ID&appKey=YOUR_APP_KEY&utc=true&numHours=6&maxFlights=50", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -359,7 +359,7 @@ namespace FlightsTracker
             var uri = new Uri(string.Format("https://maps.googleapis.com/maps/api/distancematrix/json?units=imperial&origins=" + lat1 + "," + lon1 + "&destinations=" + lat2 + "," + lon2 + "&key=YOUR_GOOGLE_API_KEY", string.Empty));
             try
             {
-                var response = await client.GetAsync(uri);
+                var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();

@@ -210,8 +210,17 @@ namespace FlightsTracker.Services
         {
             var paramersString = BuildParametersString(parameters); 
 
-            return $"{host}{resource}{paramersString}";
+            return ToApiUrl($"{host}{resource}{paramersString}");
         }
+
+		/// <summary>
+		/// With FLIGHTS_API_URL set, a request for https://HOST/PATH goes to FLIGHTS_API_URL/HOST/PATH.
+		/// </summary>
+		internal static string ToApiUrl(string url)
+		{
+			var apiUrl = Environment.GetEnvironmentVariable("FLIGHTS_API_URL");
+			return string.IsNullOrEmpty(apiUrl) ? url : url.Replace("https://", apiUrl.TrimEnd('/') + "/");
+		}
 
 		private Dictionary<string, string> DefaultHeaders(Dictionary<string, string> additioalHeaders = null)
         {
