@@ -934,6 +934,9 @@ namespace FlightsTracker
             // the swap.
             _isListRouteFromItemSelected = false;
             _isListRouteToItemSelected = false;
+            // Cleared without notice once the swap is done, so suggestions come back and the next
+            // swap raises the flag, and searches, again.
+            _IsChangeDestination = false;
 
             _analyticsService.TrackEvent("Route_Revesible_Button");
         }
@@ -1139,10 +1142,9 @@ namespace FlightsTracker
             {
                 try
                 {
-                    // hoursBefore comes from parsing the airport entry. For a non-numeric code
-                    // TryParse fails and leaves 0.
-                    int hoursBefore = 0;
-                    int.TryParse(SearchEntryAirportText, out hoursBefore);
+                    // The window reaches hoursBefore hours either side of the picked time, six
+                    // hours in all, as the airport status search spans.
+                    int hoursBefore = 3;
 
                     // The result size is capped at 45 on the service before the query. The same 45
                     // is also passed with the request.
@@ -1157,7 +1159,7 @@ namespace FlightsTracker
                             SearchEntryAirportText,
                             SearchEntryAirlineText,
                             DateForAirportSearch.Add(AirportTimePicker),
-                            hoursBefore,
+                            hoursBefore * 60,
                             45);
                         CheckInternetConnection(response, _toastService);
                     }
@@ -1166,7 +1168,7 @@ namespace FlightsTracker
                         response = await _flightsService.GetAirportStatusByArrivalDateAsync(SearchEntryAirportText,
                                                                                           SearchEntryAirlineText,
                                                                                           DateForAirportSearch.Add(AirportTimePicker),
-                                                                                          hoursBefore,
+                                                                                          hoursBefore * 60,
                                                                                           45);
                         CheckInternetConnection(response, _toastService);
                     }

@@ -198,17 +198,41 @@ namespace Android.App
         public static Context Context { get; } = new Application();
     }
 
-    /// <summary>Runs an alarm's work on the main thread when its time comes.</summary>
+    /// <summary>Runs an alarm's work on the main thread when its time comes, unless it is cancelled first.</summary>
     public static class AlarmManager
     {
-        public static void Set(TimeSpan delay, Action onFire)
+        static readonly System.Collections.Generic.Dictionary<int, Timer> Alarms = new System.Collections.Generic.Dictionary<int, Timer>();
+
+        public static void Set(int id, TimeSpan delay, Action onFire)
         {
-            Timer timer = null;
-            timer = new Timer(_ =>
+            Cancel(id);
+            Stubs.Screen.Show("alarm", $"{id} set for {DateTime.Now.Add(delay):yyyy-MM-dd HH:mm}");
+            lock (Alarms)
             {
-                timer.Dispose();
-                Looper.MainLooper.Post(onFire);
-            }, null, delay, Timeout.InfiniteTimeSpan);
+                Alarms[id] = new Timer(_ =>
+                {
+                    lock (Alarms)
+                    {
+                        if (!Alarms.Remove(id))
+                        {
+                            return;
+                        }
+                    }
+                    Looper.MainLooper.Post(onFire);
+                }, null, delay, Timeout.InfiniteTimeSpan);
+            }
+        }
+
+        public static void Cancel(int id)
+        {
+            lock (Alarms)
+            {
+                if (Alarms.Remove(id, out var timer))
+                {
+                    timer.Dispose();
+                    Stubs.Screen.Show("alarm", $"{id} cancelled");
+                }
+            }
         }
     }
 

@@ -20,6 +20,8 @@ namespace AndroidHost
         readonly Activity _activity;
         readonly List<Item> _items = new List<Item>();
         int _httpInFlight;
+        VisualElement _focused;
+        readonly HashSet<VisualElement> _shown = new HashSet<VisualElement>();
 
         class Item
         {
@@ -85,6 +87,10 @@ namespace AndroidHost
                     return Tap(target);
                 case "type":
                     return Type(target, value ?? "");
+                case "done":
+                    (_focused as Entry)?.SendCompleted();
+                    Focus(null);
+                    return null;
                 case "pick":
                     return Pick(target, value);
                 case "toggle":
@@ -164,9 +170,18 @@ namespace AndroidHost
             return target + " does not answer a tap";
         }
 
-        static void SetFocus(VisualElement element, bool focused)
+        /// <summary>Moves the focus, as a finger on another field or the keyboard's Done does.</summary>
+        void Focus(VisualElement element)
         {
-            ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, focused);
+            if (_focused != null && _focused != element)
+            {
+                ((IVisualElementController)_focused).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            }
+            _focused = element;
+            if (element != null)
+            {
+                ((IVisualElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            }
         }
 
         string Type(string target, string text)
@@ -177,10 +192,8 @@ namespace AndroidHost
                 return "no entry reads " + target;
             }
             var input = (InputView)item.Element;
-            SetFocus(input, true);
+            Focus(input);
             input.Text = text;
-            (input as Entry)?.SendCompleted();
-            SetFocus(input, false);
             return null;
         }
 
@@ -192,14 +205,14 @@ namespace AndroidHost
                 return "no picker reads " + target;
             }
             var element = (VisualElement)item.Element;
-            SetFocus(element, true);
+            Focus(element);
             switch (element)
             {
                 case Picker picker:
                     var index = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, value, StringComparison.OrdinalIgnoreCase)));
                     if (index < 0)
                     {
-                        SetFocus(element, false);
+                        Focus(null);
                         return "the picker has no " + value;
                     }
                     picker.SelectedIndex = index;
@@ -211,7 +224,7 @@ namespace AndroidHost
                     timePicker.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture);
                     break;
             }
-            SetFocus(element, false);
+            Focus(null);
             return null;
         }
 
@@ -256,6 +269,8 @@ namespace AndroidHost
             var output = new StringBuilder();
             var page = TopPage(out var tabs);
             output.AppendLine("==== " + (string.IsNullOrEmpty(page?.Title) ? page?.GetType().Name : page.Title) + " ====");
+            var window = _activity.Window;
+            output.AppendLine("status bar: " + (window.LightStatusBar ? "light" : "dark") + ((window.Flags & Android.Views.WindowManagerFlags.Fullscreen) != 0 ? ", hidden" : ""));
             if (tabs != null)
             {
                 output.AppendLine("tabs: " + string.Join("  ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]" : c.Title)));
@@ -291,6 +306,15 @@ namespace AndroidHost
             if (element is VisualElement visual && !visual.IsVisible)
             {
                 return;
+            }
+            if (element is VisualElement shown && _shown.Add(shown))
+            {
+                // As a renderer does: the app's Focus() and Unfocus() calls move the focus.
+                shown.FocusChangeRequested += (sender, e) =>
+                {
+                    Focus(e.Focus ? shown : _focused == shown ? null : _focused);
+                    e.Result = true;
+                };
             }
             switch (element)
             {

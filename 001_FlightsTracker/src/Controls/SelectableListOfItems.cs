@@ -19,7 +19,7 @@ namespace FlightsTracker.Controls
         /// Defaults to 0, so the first row is the selection until it is set otherwise.
         /// </summary>
         public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create("SelectedIndex",
-            typeof(int), typeof(SelectableListOfItems), 0, BindingMode.OneWay);
+            typeof(int), typeof(SelectableListOfItems), 0, BindingMode.TwoWay);
 
         public static readonly BindableProperty InactiveTapCommandProperty = BindableProperty.Create("InactiveTapCommand"
             , typeof(ICommand), typeof(SelectableListOfItems), default(ICommand), BindingMode.TwoWay);

@@ -17,7 +17,7 @@ namespace FlightsTracker.Controls
             typeof(IList<ButtonWithImageModel>), typeof(SelectableListOfItemsWithImage), null, BindingMode.OneWay);
 
         public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create("SelectedIndex",
-            typeof(int), typeof(SelectableListOfItemsWithImage), 0, BindingMode.OneWay);
+            typeof(int), typeof(SelectableListOfItemsWithImage), 0, BindingMode.TwoWay);
 
         public static readonly BindableProperty InactiveTapCommandProperty = BindableProperty.Create("InactiveTapCommand"
             , typeof(ICommand), typeof(SelectableListOfItemsWithImage), default(ICommand), BindingMode.TwoWay);

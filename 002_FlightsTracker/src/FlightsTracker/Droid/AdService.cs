@@ -91,6 +91,7 @@ namespace FlightsTracker.Droid
 		public void OnRewardedVideoAdClosed()
 		{
 			_ads.LoadAd();
+			_tcs.TrySetResult(false);
 		}
 
 		public void OnRewardedVideoAdLoaded()

@@ -90,8 +90,9 @@ namespace FlightsTracker.Droid
             base.OnActivityResult(requestCode, resultCode, data);
             var shareServer = (ShareService)App.Resolve<IShareService>();
             // Passes the result on to the Facebook callback manager so a login or share can
-            // complete. It is skipped when no callback manager exists.
+            // complete (skipped when no callback manager exists), and to billing so a purchase can.
             shareServer.callbackManager?.OnActivityResult(requestCode, (int) resultCode, data);
+            InAppBillingService.OnActivityResult(requestCode, resultCode, data);
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)

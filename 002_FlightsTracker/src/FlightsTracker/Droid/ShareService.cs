@@ -16,11 +16,12 @@ namespace FlightsTracker.Droid
 
 		public void OnCancel()
 		{
+			_taskCompletionSource.TrySetResult(false);
 		}
 
 		public void OnError(FacebookException p0)
 		{
-
+			_taskCompletionSource.TrySetResult(false);
 		}
 
 		public void OnSuccess(Object p0)
