@@ -13,7 +13,11 @@ namespace AndroidHost
 {
     public static class Program
     {
-        public static int Main(string[] args)
+        /// <summary>
+        /// Starts the app on the calling thread, which becomes its main thread: creates the
+        /// launcher activity and runs its OnCreate and OnResume.
+        /// </summary>
+        public static TextScreen Start()
         {
             Looper.MainLooper.Prepare();
             Looper.MainLooper.Error += ex => Stubs.Screen.Show("error", ex.ToString());
@@ -21,13 +25,19 @@ namespace AndroidHost
                 .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             var activity = (Activity)Activator.CreateInstance(activityType);
             var screen = new TextScreen(activity);
-
             Looper.MainLooper.Post(() =>
             {
                 activity.PerformCreate(new Bundle());
                 activity.PerformResume();
             });
             screen.Settle();
+            return screen;
+        }
+
+        public static int Main(string[] args)
+        {
+            var screen = Start();
+            var activity = screen.Activity;
             Console.WriteLine(screen.Render());
 
             var commands = new BlockingCollection<string>();

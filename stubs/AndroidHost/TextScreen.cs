@@ -32,6 +32,8 @@ namespace AndroidHost
             public Cell Cell;
         }
 
+        public Activity Activity => _activity;
+
         public TextScreen(Activity activity)
         {
             _activity = activity;

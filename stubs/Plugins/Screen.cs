@@ -72,7 +72,7 @@ namespace Stubs
             }
         }
 
-        /// <summary>Answers the open dialog with one of its choices (by text, any case); false if none fits.</summary>
+        /// <summary>Answers the open dialog with one of its choices (its text or how it starts, any case); false if none fits.</summary>
         public static bool Answer(string choice)
         {
             Dialog dialog;
@@ -80,7 +80,8 @@ namespace Stubs
             lock (Gate)
             {
                 dialog = DialogList.FirstOrDefault();
-                picked = dialog?.Choices.FirstOrDefault(c => string.Equals(c, choice, StringComparison.OrdinalIgnoreCase));
+                picked = dialog?.Choices.FirstOrDefault(c => string.Equals(c, choice, StringComparison.OrdinalIgnoreCase))
+                    ?? dialog?.Choices.FirstOrDefault(c => c.StartsWith(choice, StringComparison.OrdinalIgnoreCase));
                 if (picked == null)
                 {
                     return false;

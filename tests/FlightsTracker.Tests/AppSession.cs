@@ -34,6 +34,12 @@ namespace FlightsTracker.Tests
         /// </summary>
         public string RunApp(string dataFolder, params string[] commands)
         {
+            return RunAppAt(null, dataFolder, commands);
+        }
+
+        /// <summary>As RunApp, with the GPS stand-in at the position given ("lat,lon").</summary>
+        public string RunAppAt(string gpsPosition, string dataFolder, params string[] commands)
+        {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"))
             {
                 RedirectStandardInput = true,
@@ -41,7 +47,12 @@ namespace FlightsTracker.Tests
                 UseShellExecute = false
             };
             start.Environment["FLIGHTS_API_URL"] = Url;
+            start.Environment["TZ"] = "UTC";
             start.Environment["XDG_DATA_HOME"] = dataFolder ?? NewDataFolder();
+            if (gpsPosition != null)
+            {
+                start.Environment["GPS_POSITION"] = gpsPosition;
+            }
             using (var app = Process.Start(start))
             {
                 var output = app.StandardOutput.ReadToEndAsync();
@@ -53,6 +64,18 @@ namespace FlightsTracker.Tests
                 Assert.True(app.WaitForExit(120000), "the app did not quit");
                 return output.Result;
             }
+        }
+
+        /// <summary>The flight server's timetable, to choose flights by the clock.</summary>
+        public static FlightServer.Timetable Timetable { get; } = FlightServer.Timetable.Load(Path.Combine(AppContext.BaseDirectory, "Data"));
+
+        /// <summary>Tomorrow's date (UTC), as the date pickers take it.</summary>
+        public static string Tomorrow => DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-dd");
+
+        /// <summary>The commands that find a flight by its number on a date, from the start.</summary>
+        public static string[] SearchNumber(string airline, string number, string date)
+        {
+            return new[] { "tap Search", "pick (date = " + date, "type Airline = " + airline, "type Flight number = " + number, "done" };
         }
 
         public static string NewDataFolder()
