@@ -101,6 +101,20 @@ namespace Android.OS
         /// <summary>Runs posted work until none has come for the quiet time, or the time limit passes.</summary>
         public void RunUntilIdle(TimeSpan quiet, TimeSpan limit)
         {
+            var previous = Current;
+            Prepare();
+            try
+            {
+                Pump(quiet, limit);
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
+        }
+
+        void Pump(TimeSpan quiet, TimeSpan limit)
+        {
             var end = DateTime.UtcNow + limit;
             while (DateTime.UtcNow < end)
             {
