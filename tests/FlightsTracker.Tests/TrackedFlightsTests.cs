@@ -66,6 +66,16 @@ namespace FlightsTracker.Tests
         }
 
         [Fact]
+        public void AFlightTrackedForItsArrivalOpensWithArrivalSelected()
+        {
+            var commands = new[] { "tap Search", "tap ARRIVAL", "pick (date = " + Tomorrow, "type Airline = AA", "type Flight number = 1", "done", "tap Track flight", "tap Flights", "tap AA1" };
+            var screen = LastScreen(_app.RunApp(null, commands));
+
+            Assert.Contains("(image plane_arrival_active)", screen);
+            Assert.Contains("Time to leave for the arrival", screen);
+        }
+
+        [Fact]
         public void UntrackRemovesTheFlightAndCancelsItsAlarm()
         {
             var screen = LastScreen(_app.RunApp(null, TrackAndOpen("AA", "1", Tomorrow).Concat(new[] { "tap Untrack" }).ToArray()));
