@@ -1,3 +1,5 @@
+// Part of the stand-in for the flight web APIs (see Program.cs): the answers to the FlightStats,
+// FlightXML2 and Distance Matrix requests the app makes, computed from the timetable.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,3 +1,5 @@
+// Part of the stand-in for the flight web APIs (see Program.cs): the timetable in Data/, and
+// each flight's times on a given day, in its airports' zones.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
