@@ -107,7 +107,7 @@ namespace FlightsTracker.Tests
         {
             var now = DateTime.UtcNow;
             var flying = Timetable.Between(now.AddHours(-20), now)
-                .First(o => o.Status(now.AddMinutes(2)) == "A" && o.ArrivalUtc > now.AddMinutes(10));
+                .First(o => o.DepartureUtc < now.AddMinutes(-1) && o.ArrivalUtc > now.AddMinutes(10));
             var commands = SearchNumber(flying.Flight.Airline, flying.Flight.Number, flying.LocalDate.ToString("yyyy-MM-dd"))
                 .Concat(new[] { "tap Track flight", "tap Flights", "wait 62", "tap Search", "tap Flights" }).ToArray();
             var screens = _app.RunApp(null, commands).Split("\n> ");
