@@ -66,6 +66,18 @@ namespace FlightsTracker.Tests
         }
 
         [Fact]
+        public void AFlightFoundByRouteTakesItsDetailsFromFlightAware()
+        {
+            var screen = LastScreen(_app.RunApp(null, "tap Search", "tap Route", "type From = JFK", "type To = LAX", "done",
+                "tap B623", "tap Track flight", "tap Flights", "tap B623"));
+
+            Assert.Contains("STD 2:30 PM", screen);
+            Assert.Contains("ETA 6:05 PM", screen);
+            Assert.Contains("Gate C5", screen);
+            Assert.Contains("Gate 35", screen);
+        }
+
+        [Fact]
         public void AFlightTrackedForItsArrivalOpensWithArrivalSelected()
         {
             var commands = new[] { "tap Search", "tap ARRIVAL", "pick (date = " + Tomorrow, "type Airline = AA", "type Flight number = 1", "done", "tap Track flight", "tap Flights", "tap AA1" };
