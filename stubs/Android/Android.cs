@@ -264,13 +264,6 @@ namespace Android.App
     /// </summary>
     public class Activity : Context
     {
-        public static Activity Current { get; private set; }
-
-        public Activity()
-        {
-            Current = this;
-        }
-
         public Application Application => (Application)Application.Context;
 
         public Context ApplicationContext => Application.Context;
