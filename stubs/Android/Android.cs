@@ -74,30 +74,6 @@ namespace Android.OS
             Post(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (IsMainThread)
-            {
-                d(state);
-                return;
-            }
-            using (var done = new ManualResetEventSlim())
-            {
-                Post(() =>
-                {
-                    try
-                    {
-                        d(state);
-                    }
-                    finally
-                    {
-                        done.Set();
-                    }
-                });
-                done.Wait();
-            }
-        }
-
         /// <summary>Runs posted work until none has come for the quiet time, or the time limit passes.</summary>
         public void RunUntilIdle(TimeSpan quiet, TimeSpan limit)
         {
