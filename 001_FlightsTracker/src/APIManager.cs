@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using FlightsTracker;
@@ -354,9 +355,9 @@ namespace FlightsTracker
 															String mode = "driving")
         {
             MapElements dict = new MapElements();
-            // Coordinates are appended with the current culture's formatting; a culture using a
-            // decimal comma would put commas inside a number.
-            var uri = new Uri(string.Format("https://maps.googleapis.com/maps/api/distancematrix/json?units=imperial&origins=" + lat1 + "," + lon1 + "&destinations=" + lat2 + "," + lon2 + "&key=YOUR_GOOGLE_API_KEY", string.Empty));
+            // Coordinates are written with the invariant culture, so a culture using a decimal
+            // comma does not put commas inside a number.
+            var uri = new Uri(string.Format("https://maps.googleapis.com/maps/api/distancematrix/json?units=imperial&origins=" + lat1.ToString(CultureInfo.InvariantCulture) + "," + lon1.ToString(CultureInfo.InvariantCulture) + "&destinations=" + lat2.ToString(CultureInfo.InvariantCulture) + "," + lon2.ToString(CultureInfo.InvariantCulture) + "&key=YOUR_GOOGLE_API_KEY", string.Empty));
             try
             {
                 var response = await client.GetAsync(Services.RestService.ToApiUrl(uri.OriginalString));

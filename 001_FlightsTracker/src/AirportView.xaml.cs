@@ -223,6 +223,8 @@ namespace FlightsTracker
             //Select Arrival or Departure
             bool isArrival = await Application.Current.MainPage.DisplayAlert("Information", "Select time for flight tracking", "Arrival", "Departure");
             int fireMins = 0;
+            // findItem rebuilds the row as Scheduled, so the row's own status is kept for the track.
+            var status = item.status;
             if (isArrival)
             {
                 // findItem rebuilds the row from the latest search results. flag 1 takes the
@@ -258,12 +260,13 @@ namespace FlightsTracker
 
             }
             item.trackedTime = Functions.getDateFormateByFormat(DateTime.Now.ToLocalTime().ToString());
+            item.status = status;
 
             //set alarm
-            DateTime estimatedTime = System.DateTime.Parse(item.departureTime);
+            DateTime estimatedTime = System.DateTime.Parse(isArrival ? item.arrivalTime : item.departureTime);
 
-            // The minutes in the message are counted from now to the departure time, whichever of
-            // arrival or departure was chosen.
+            // The minutes in the message are counted from now to the arrival or departure time,
+            // whichever was chosen.
             TimeSpan time = estimatedTime.Subtract(System.DateTime.Now);
 
             var alarmNotification = DependencyService.Get<AlarmNotification>();
@@ -356,6 +359,7 @@ namespace FlightsTracker
             if (isLoaded)
             {
                 progressLayout.IsVisible = false;
+                waitingTime = 0;
                 return false;
             }
             else
@@ -446,7 +450,8 @@ namespace FlightsTracker
                     }
                 }
                 // The carrier filter applies only when the typed airport was found in the results.
-                // Otherwise every flight is listed.
+                // Otherwise every flight is listed, at 0,0 when the airport was not found;
+                // tracking takes the coordinates again from findItem.
                 if (filterFSCode != null && airport != null)
                 {
                    if(filterFSCode == f.carrierFsCode)
@@ -482,8 +487,8 @@ namespace FlightsTracker
                         arrivalSTime = f.operationalTimes.scheduledGateArrival != null ? f.operationalTimes.scheduledGateArrival.dateLocal.ToString() : "---",
                         arrivalETime = f.operationalTimes.estimatedGateArrival != null ? f.operationalTimes.estimatedGateArrival.dateLocal.ToString() : "---",
                         trackedTime = DateTime.Now.ToLocalTime().ToString(),
-                        lat = airport.latitude,
-                        lon = airport.longitude,
+                        lat = airport?.latitude ?? 0,
+                        lon = airport?.longitude ?? 0,
                         status = status
                     });
 

@@ -27,6 +27,11 @@ namespace FlightsTracker
                 MessageDictionary["CallerFile"] = CallerFile;
             }
 
+            if (!string.IsNullOrEmpty(Message))
+            {
+                MessageDictionary["Message"] = Message;
+            }
+
             if (dict != null)
             {
                 foreach (var item in dict)

@@ -351,10 +351,12 @@ namespace FlightsTracker
 
                 // Guards against starting a second Device.StartTimer loop. The Device.StartTimer
                 // call itself keeps no handle, and each refresh that reaches this point would
-                // otherwise add another one-minute loop.
+                // otherwise add another one-minute loop. A refresh without a position cleared
+                // _isNeededTimer, so it is set again for the new loop.
                 if(!_isTimerOn)
                 {
                     _isTimerOn = true;
+                    _isNeededTimer = true;
 
                     StartTimerForRefreshFullTime();
                 }

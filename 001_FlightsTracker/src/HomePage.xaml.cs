@@ -13,6 +13,7 @@ namespace FlightsTracker
 		private ListDataModel traveling;
 		private bool isThread = false;
 		private int timerCounter = 0;
+		private int timerGeneration = 0;
 		private TimeSpan duration, duration1;
 		public HomePage ()
 		{
@@ -51,9 +52,14 @@ namespace FlightsTracker
 						warningLabel.Text = "YOU HAVE MISSED LEAVING TIME.";
 					}
 					DateTime now = DateTime.Now.ToLocalTime ();
-					// Once the tracked time has passed, the driving time is fetched again, so the
-					// countdown keeps the current traffic and location.
-					duration1 = now.Subtract (DateTime.Parse (traveling.trackedTime));
+					// duration1 is counted as OnAppearing does: since departure for an arrival,
+					// since tracking otherwise. Once that time has passed, the driving time is
+					// fetched again, so the countdown keeps the current traffic and location.
+					if (traveling.isArrival == 1) {
+						duration1 = now.Subtract (DateTime.Parse (traveling.departureETime == "---" ? traveling.departureTime : traveling.departureETime));
+					} else {
+						duration1 = now.Subtract (DateTime.Parse (traveling.trackedTime));
+					}
 					if (duration1.TotalMinutes > 0) {
 						UpdateDrivingTime ();		
 					}
@@ -132,15 +138,18 @@ namespace FlightsTracker
 						remindTimeLabel.Text = Functions.getTimeFormatByMins (remainingMins);
 					}
 					// Departures always start the timer, but arrivals only while the flight is in
-					// the air. Note that each appearance starts another timer.
+					// the air. Each appearance starts another timer, and the one of an earlier
+					// appearance stops on its next tick.
 					if (traveling.status == "Active" || traveling.status == "In Flight" || traveling.status == "En Route" || traveling.isArrival != 1) {
-						Device.StartTimer (new TimeSpan (0, 0, 0, 0, 500), OnTimer);
+						var generation = ++timerGeneration;
+						Device.StartTimer (new TimeSpan (0, 0, 0, 0, 500), () => generation == timerGeneration && OnTimer ());
 						isThread = true;
 					}
 				}
 				UpdateDrivingTime ();
 				if (label != null) {
 					bodyLayout.Children.Remove (label);
+					label = null;
 				}
 				bodyGrid.IsVisible = true;
 			} else {

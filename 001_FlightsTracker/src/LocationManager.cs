@@ -111,9 +111,9 @@ namespace FlightsTracker
 		{
 			double theta = longitude - lon2;
 			double dist = Math.Sin(deg2rad(latitude)) * Math.Sin(deg2rad(lat2)) + Math.Cos(deg2rad(latitude)) * Math.Cos(deg2rad(lat2)) * Math.Cos(deg2rad(theta));
-			// Rounding can push the cosine just past 1 for identical points, and Acos would then
-			// return NaN.
-			dist = Math.Acos(dist);
+			// Rounding can push the cosine just past 1 for identical points, so it is clamped
+			// before Acos, which would return NaN.
+			dist = Math.Acos(Math.Max(-1, Math.Min(1, dist)));
 			dist = rad2deg(dist);
 			dist = dist * 60 * 1.1515;
 			if (unit == 'K')

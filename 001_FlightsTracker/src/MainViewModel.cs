@@ -103,15 +103,16 @@ namespace FlightsTracker
             {
                 return;
             }
-            var currentTime = DateTime.Now;
+            var currentTime = DateTime.UtcNow;
             var trackAllInfo = await _trackService.GetAllTracksAsync<FlightStatusResponse>();
             if (trackAllInfo == null || trackAllInfo.Count() == 0)
                 return;
 
             foreach (var info in trackAllInfo)
             {
-                // Sharing is offered only when the stored flight's local arrival plus three hours
-                // is earlier than the device's current time.
+                // Sharing is offered only when the stored flight's arrival plus three hours is
+                // earlier than the current time; the stored times are UTC, as FlightsService
+                // writes them.
                 var arrivalTime = DateTime.Parse(info.FlightStatuses[0].arrivalDate.dateLocal).Add(TimeSpan.FromHours(3));
                 if (_appSettingsService.FlightIDForSharing == info.FlightStatuses[0].flightId && arrivalTime < currentTime)
                 {
@@ -305,9 +306,14 @@ namespace FlightsTracker
                 {
                     var oldStatus = flightInfo.FlightStatuses[0].status;
                     var actualArrivalTime = GetActualArrivaltime(flightInfo.FlightStatuses[0].operationalTimes);
-                    // DateTime.Parse throws on an empty or bad time, and the flag below would then
-                    // stay set, blocking all later refreshes.
-                    var newStatus = GetFlightStatus(DateTime.Parse(flightInfo.FlightStatuses[0].operationalTimes.scheduledGateDeparture.dateLocal), DateTime.Parse(actualArrivalTime));
+                    // A flight whose times are empty or bad keeps its status, so the flag below
+                    // is cleared and later refreshes still run.
+                    if (!DateTime.TryParse(flightInfo.FlightStatuses[0].operationalTimes?.scheduledGateDeparture?.dateLocal, out DateTime departureTime) ||
+                        !DateTime.TryParse(actualArrivalTime, out DateTime arrivalTime))
+                    {
+                        continue;
+                    }
+                    var newStatus = GetFlightStatus(departureTime, arrivalTime);
                     if (oldStatus != newStatus)
                     {
                         flightInfo.FlightStatuses[0].status = newStatus;

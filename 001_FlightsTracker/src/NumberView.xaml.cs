@@ -30,7 +30,8 @@ namespace FlightsTracker
 
         List<string> radioButtonList;
 
-        bool IsDepartureSearch;
+        // Departure is the radio's first, checked item.
+        bool IsDepartureSearch = true;
 
         public NumberView() 
         {
@@ -130,7 +131,8 @@ namespace FlightsTracker
             if (await Application.Current.MainPage.DisplayAlert("Information", "Select time for flight tracking", "Arrival", "Departure"))
             {
                 // flag 1 in findItem takes lat and lon from the arrival airport. findItem rebuilds
-                // the model from flightStatus, replacing the values setDataValue prepared.
+                // the model from flightStatus, keeping the status and restore times that
+                // setDataValue prepared.
                 trackedFlightsInfo = findItem(trackedFlightsInfo.flightId);
                 trackedFlightsInfo.isArrival = 1;
             
@@ -257,7 +259,13 @@ namespace FlightsTracker
                         trackedTime = System.DateTime.Now.ToLocalTime().ToString(),
                         lat = item.latitude,
                         lon = item.longitude,
-                        status = "Scheduled"
+                        // The status and the times for restore come from what setDataValue
+                        // prepared.
+                        status = trackedFlightsInfo.status,
+                        departureSTime = trackedFlightsInfo.departureSTime,
+                        departureETime = trackedFlightsInfo.departureETime,
+                        arrivalSTime = trackedFlightsInfo.arrivalSTime,
+                        arrivalETime = trackedFlightsInfo.arrivalETime
                     };
                 }
             }
@@ -295,6 +303,7 @@ namespace FlightsTracker
             if (isLoaded)
             {
                 progressLayout.IsVisible = false;
+                waitingTime = 0;
                 return false;
             }
 
@@ -307,8 +316,7 @@ namespace FlightsTracker
             }
 
             // waitingTime counts ticks, so 6000 ticks at 0.02 s is about 120 seconds before the
-            // connection warning. It is reset to 0 only here, so a search that finishes earlier
-            // leaves the count for the next search.
+            // connection warning. It is reset to 0 here and when a search finishes.
             waitingTime++;
             if (waitingTime > 6000)
             {
@@ -396,8 +404,7 @@ namespace FlightsTracker
             string flightStatusString = "";
 
             // Single-letter status codes are mapped to display text. ATDTime holds the actual or
-            // best-known departure time, and for a landed flight it holds the actual gate arrival
-            // time. "---" marks a time that is not known.
+            // best-known departure time. "---" marks a time that is not known.
             if (flightTrack.status == "E")
             {
                 flightStatusString = "En Route";
@@ -411,7 +418,7 @@ namespace FlightsTracker
             else if (flightTrack.status == "L")
             {
                 flightStatusString = "Landed";
-                ATDTime = flightTrack.operationalTimes.actualGateArrival == null ? "" : flightTrack.operationalTimes.actualGateArrival.dateLocal;
+                ATDTime = flightTrack.operationalTimes.actualGateDeparture == null ? "" : flightTrack.operationalTimes.actualGateDeparture.dateLocal;
             }
             else if (flightTrack.status == "A")
             {

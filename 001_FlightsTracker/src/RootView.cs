@@ -61,7 +61,7 @@ namespace FlightsTracker
 			base.OnDisappearing ();
 			var vm = this.BindingContext as IViewActionsHandler;
 			if (vm != null) {
-				vm.OnAppearing ();
+				vm.OnDisappearing ();
 			}
 		}
 	}

@@ -49,9 +49,8 @@ namespace FlightsTracker
             arrivalText.Completed += (o, e) => flightSearch();
             arrivalText.TextChanged += OnTextChanged;
 
-            // This fires on PropertyChanging, before the new date is stored, so the search
-            // triggered here can still read the old datePicker.Date.
-            datePicker.PropertyChanging += (o, e) => {
+            // DateSelected fires once the new date is stored, so the search reads it.
+            datePicker.DateSelected += (o, e) => {
                 flightSearch();
             };
 
@@ -277,8 +276,10 @@ namespace FlightsTracker
             item.trackedTime = Functions.getDateFormateByFormat(DateTime.Now.ToLocalTime().ToString());
 
 
-            // set alarming
-            TimeSpan difference = DateTime.Parse(item.departureTime).Subtract(DateTime.Now);
+            // set alarming: the minutes in the message count to the tracked arrival or
+            // departure, and to none when that time is missing.
+            DateTime.TryParse(item.isArrival == 1 ? item.arrivalTime : item.departureTime, out DateTime trackedEventTime);
+            TimeSpan difference = trackedEventTime == default(DateTime) ? TimeSpan.Zero : trackedEventTime.Subtract(DateTime.Now);
 
             DependencyService.Get<AlarmNotification>().setAlarm(int.Parse(item.flightId), fireMins, "Flight " + item.flightId + " will be landed/departed in " + Functions.getTimeFormatByMins((int)difference.TotalMinutes) + " minutes.");
 
@@ -365,6 +366,7 @@ namespace FlightsTracker
         bool OnTimer() {
             if (isLoaded == true) {
                 progressLayout.IsVisible = false;
+                waitingTime = 0;
                 return false;
             }
 
@@ -378,7 +380,8 @@ namespace FlightsTracker
             }
             waitingTime ++;
 
-            // On timeout the counter is reset so the next search gets its own full 6000 ticks.
+            // The counter is reset on timeout and when a search ends, so the next search gets its
+            // own full 6000 ticks.
             if (waitingTime > 6000) {
                 waitingTime = 0;
                 App.Current.MainPage.DisplayAlert("Warning", "Please check your internet connection.", "OK");       
@@ -418,7 +421,8 @@ namespace FlightsTracker
 
                 foreach (var c_obj in flightStatus.appendex.airports) {
                     // Coordinates always come from the arrival airport typed in, matched exactly
-                    // or in upper case.
+                    // or in upper case; 0,0 when it is not among the airports, as tracking takes
+                    // them again from findItem.
                     if (c_obj.fs == arrivalText.Text || c_obj.fs == arrivalText.Text.ToUpper()) {
                         employee = c_obj;
                     }
@@ -436,8 +440,8 @@ namespace FlightsTracker
                         arrivalSTime = obj.operationalTimes.scheduledGateArrival != null ? obj.operationalTimes.scheduledGateArrival.dateLocal.ToString() : "---", 
                         arrivalETime = obj.operationalTimes.estimatedGateArrival != null ? obj.operationalTimes.estimatedGateArrival.dateLocal.ToString() : "---", 
                         trackedTime = DateTime.Now.ToLocalTime().ToString(),
-                        lat = employee.latitude, 
-                        lon = employee.longitude, 
+                        lat = employee?.latitude ?? 0, 
+                        lon = employee?.longitude ?? 0, 
                         status = t_status
                 }); 
             }

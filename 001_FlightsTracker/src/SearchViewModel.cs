@@ -923,9 +923,8 @@ namespace FlightsTracker
 
         private async void OnChangeDestinationCommand()
         {
-            // Set before the swap so both text writes below skip the suggestion refresh and
-            // trigger a route search.
-            IsChangeDestination = true;
+            // Set quietly before the swap so both text writes below skip the suggestion refresh.
+            _IsChangeDestination = true;
             var tempFrom = SearchEntryRouteFromText;
             SearchEntryRouteFromText = SearchEntryRouteToText;
             SearchEntryRouteToText = tempFrom;
@@ -934,9 +933,9 @@ namespace FlightsTracker
             // the swap.
             _isListRouteFromItemSelected = false;
             _isListRouteToItemSelected = false;
-            // Cleared without notice once the swap is done, so suggestions come back and the next
-            // swap raises the flag, and searches, again.
-            _IsChangeDestination = false;
+            // Cleared with notice once the swap is done, so suggestions come back and the
+            // reversed route is searched.
+            IsChangeDestination = false;
 
             _analyticsService.TrackEvent("Route_Revesible_Button");
         }

@@ -169,23 +169,26 @@ namespace FlightsTracker
                 DependencyService.Get<AlarmNotification>().cancelAlarm(Int32.Parse(one.flightId));
 
                 // Arrival flights use the arrival offset and departure flights use the departure
-                // offset; an empty time skips the offset step for that flight.
+                // offset, and the alarm is set again with it; an empty time leaves that flight
+                // without an alarm.
                 if (one.isArrival == 1)
                 {
                     if ((one.arrivalTime != null) && (one.arrivalTime != ""))
                     {
-                        Functions.getAfterMins(DateTime.Parse(one.arrivalTime), Singleton.sharedInstance().setting.arrivalTime);
+                        var fireMins = Functions.getAfterMins(DateTime.Parse(one.arrivalTime), Singleton.sharedInstance().setting.arrivalTime);
+                        DependencyService.Get<AlarmNotification>().setAlarm(Int32.Parse(one.flightId), fireMins, GetMessageForNoification(one));
                     }
                 }
                 else
                 {
                     if ((one.departureTime != null) && (one.departureTime != ""))
                     {
-                        Functions.getAfterMins(DateTime.Parse(one.departureTime), Singleton.sharedInstance().setting.departureTime);
+                        var fireMins = Functions.getAfterMins(DateTime.Parse(one.departureTime), Singleton.sharedInstance().setting.departureTime);
+                        DependencyService.Get<AlarmNotification>().setAlarm(Int32.Parse(one.flightId), fireMins, GetMessageForNoification(one));
                     }
                 }
 
-                var subtractedTime = DateTime.Parse(one.departureTime).Subtract(DateTime.Now);
+                var subtractedTime = DateTime.TryParse(one.departureTime, out DateTime departureTime) ? departureTime.Subtract(DateTime.Now) : TimeSpan.Zero;
             }
         }
 

@@ -52,7 +52,7 @@ namespace FlightsTracker
 
             statuses.Add("A", "Active");
             statuses.Add("L", "Landed");
-            statuses.Add("E", "En Rote");
+            statuses.Add("E", "En Route");
             statuses.Add("S", "Scheduled");
             statuses.Add("U", "Unknown");
         }
@@ -132,7 +132,8 @@ namespace FlightsTracker
                                 trackedTime = flightInfo.trackedTime,
                                 lat = flightInfo.lat,
                                 lon = flightInfo.lon,
-                                status = statuses[tracks[0].status],
+                                // A code without a name here, such as D (diverted), is Unknown.
+                                status = statuses.ContainsKey(tracks[0].status) ? statuses[tracks[0].status] : statuses["U"],
                             };
 
                             // The active flight also replaces travelingFlightInfo in memory, so

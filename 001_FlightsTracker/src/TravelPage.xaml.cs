@@ -196,16 +196,17 @@ namespace FlightsTracker {
 			string goingStatus = string.Empty;
 			DateTime dateTime = new DateTime();
 
-			// Any nonzero isArrival counts as an arrival here.
+			// Any nonzero isArrival counts as an arrival here. The estimated time is used unless
+			// it is "---", as for the countdown.
 			if (Convert.ToBoolean(this.traveling.isArrival))
 			{
 				goingStatus = "arrives";
-				dateTime = DateTime.Parse(this.traveling.arrivalTime);
+				dateTime = DateTime.Parse(this.traveling.arrivalETime == "---" ? this.traveling.arrivalTime : this.traveling.arrivalETime);
 			}
 			else
 			{
 				goingStatus = "departs";
-				dateTime = DateTime.Parse(this.traveling.departureTime);
+				dateTime = DateTime.Parse(this.traveling.departureETime == "---" ? this.traveling.departureTime : this.traveling.departureETime);
 			}
 
 			return "Your flight " + goingStatus + " at " + dateTime.ToString("t") + " you should leave now";

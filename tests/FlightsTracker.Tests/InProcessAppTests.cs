@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -114,6 +115,32 @@ namespace FlightsTracker.Tests
             Assert.All(arrivals, t => Assert.Equal("LHR", t.arrivalAirportFsCode));
         }
 
+        [Fact]
+        public void ARefreshWithAPositionRestartsTheMinuteCountdownAfterOneWithout()
+        {
+            Environment.SetEnvironmentVariable("GPS_POSITION", "none");
+            try
+            {
+                foreach (var command in SearchNumber("AA", "1", Tomorrow).Concat(new[] { "tap Track flight", "tap Flights", "tap AA1" }))
+                {
+                    _screen.Run(command);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GPS_POSITION", null);
+            }
+            _screen.Run("tap Refresh");
+            _screen.Run("answer close");
+
+            string LeaveIn(string screen) => screen.Split('\n').Single(l => l.Contains("Leave in"));
+            var before = LeaveIn(_screen.Run("wait 1"));
+            var after = LeaveIn(_screen.Run("wait 61"));
+            _screen.Run("tap Untrack");
+
+            Assert.NotEqual(before, after);
+        }
+
         [Theory]
         [InlineData(typeof(HomePage))]
         [InlineData(typeof(SearchPage))]
@@ -146,6 +173,19 @@ namespace FlightsTracker.Tests
             var element = result.Result.Rows[0].Elements[0];
             Assert.InRange(element.Distance.Value, 3_960_000, 3_990_000);
             Assert.InRange(element.Duration.Value, element.Distance.Value * 3.6 / 60 - 1, element.Distance.Value * 3.6 / 60 + 1);
+
+            // The older APIManager path, on a phone whose culture writes a decimal comma.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var old = await Singleton.sharedInstance().apiManager.getDistanceBetweenTwoPoint(40.6413, -73.7781, 33.9416, -118.4085);
+                Assert.Equal(element.Distance.Value, Assert.IsType<MapElements>(old).distance.value);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

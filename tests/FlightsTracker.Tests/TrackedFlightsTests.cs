@@ -42,6 +42,9 @@ namespace FlightsTracker.Tests
             Assert.Contains("8:00 AM | - | 11:20 AM", screens[^4]);
             var details = screens[^3];
             Assert.Contains("==== FlightInfoView ====", details);
+            // The details page keeps its own status bar: the main page leaving the screen runs
+            // its disappearing handler, not its appearing one.
+            Assert.Contains("status bar: light", details);
             Assert.Contains("Scheduled", details);
             Assert.Contains("STD 8:00 AM", details);
             Assert.Contains("STA 11:20 AM", details);
@@ -125,7 +128,7 @@ namespace FlightsTracker.Tests
             var screens = _app.RunApp(null, commands).Split("\n> ");
 
             Assert.Contains("| Active |", screens[^5]);
-            Assert.Contains("| En Rote |", screens[^2]);
+            Assert.Contains("| En Route |", screens[^2]);
         }
 
         [Fact]

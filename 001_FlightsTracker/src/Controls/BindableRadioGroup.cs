@@ -95,6 +95,7 @@ namespace FlightsTracker.Controls
 
             if (!e.Value) return;
             var clickedRad = sender as CustomRadioButton;
+            SelectedIndex = clickedRad.Id;
 
             foreach (var rad in rads)
             {
@@ -104,8 +105,7 @@ namespace FlightsTracker.Controls
                 }
                 else if(CheckedChanged != null)
                 {
-                    // Reports the position of the clicked button. SelectedIndex itself is not
-                    // changed here.
+                    // Reports the position of the clicked button, which SelectedIndex now holds.
                     CheckedChanged(sender, rad.Id);
                 }
             }
@@ -123,14 +123,15 @@ namespace FlightsTracker.Controls
         }
 
         /// <summary>
-        /// Only ever sets Checked to true. The other buttons are unchecked by the resulting
-        /// OnCheckedChanged call. An index outside the range checks nothing.
+        /// Only ever sets Checked to true, and only on a button not already checked. The other
+        /// buttons are unchecked by the resulting OnCheckedChanged call. An index outside the
+        /// range checks nothing.
         /// </summary>
         private static void CheckSelectedIndex(BindableRadioGroup radButtons)
         {
             foreach (var rad in radButtons.rads)
             {
-                if (rad.Id == radButtons.SelectedIndex)
+                if (rad.Id == radButtons.SelectedIndex && !rad.Checked)
                 {
                     rad.Checked = true;
                 }

@@ -21,14 +21,13 @@ namespace FlightsTracker.Controls
                 var datePicker = (CustomDatePicker) sender;
                 _format = _deviceDateFormatingService.ConvertToDeviceShortDateFormat(datePicker.Date);
 
+                if (!string.IsNullOrEmpty(_format))
+                {
+                    // A backslash makes "/" a literal in .NET format strings, so the culture's date
+                    // separator does not replace it.
+                    this.Format = "@" + _format.Replace("/", "\\/");
+                }
             };
-
-            if (!string.IsNullOrEmpty(_format))
-            {
-                // A backslash makes "/" a literal in .NET format strings, so the culture's date
-                // separator does not replace it.
-                this.Format = "@" + _format.Replace("/", "\\/");
-            }
 
         }
     }

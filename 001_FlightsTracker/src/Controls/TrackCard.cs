@@ -279,8 +279,10 @@ namespace FlightsTracker.Controls
                 _dateValueLeft.Text = dateFormatByStringConverter.Convert(ConvertToLocalTime(flightStatusAtIndex.departureDate.dateLocal, flightStatusAtIndex.DepartureAirport.timeZoneRegionName), null, null, CultureInfo.InvariantCulture).ToString();
                 _dateValueRight.Text = dateFormatByStringConverter.Convert(ConvertToLocalTime(flightStatusAtIndex.arrivalDate.dateLocal, flightStatusAtIndex.ArrivalAirport.timeZoneRegionName), null, null, CultureInfo.InvariantCulture).ToString();
 
-                _airportFromAbbreviation.Text = flightStatusAtIndex.DepartureAirport.name;
-                _airportToAbbreviation.Text = flightStatusAtIndex.ArrivalAirport.name;
+                _airportFromAbbreviation.Text = flightStatusAtIndex.departureAirportFsCode;
+                _airportToAbbreviation.Text = flightStatusAtIndex.arrivalAirportFsCode;
+                _airportFromFullName.Text = flightStatusAtIndex.DepartureAirport.name;
+                _airportToFullName.Text = flightStatusAtIndex.ArrivalAirport.name;
 
                 var flightStatusConverter = new FlightStatusConverter();
                 _planeStatus.Text = flightStatusConverter.Convert(flightStatusAtIndex.status, null, null, CultureInfo.InvariantCulture).ToString();

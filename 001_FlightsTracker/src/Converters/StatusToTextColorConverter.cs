@@ -6,7 +6,7 @@ using Xamarin.Forms;
 namespace FlightsTracker.Converters
 {
     /// <summary>
-    /// Colours a status text: a flight in the air (Active, En Rote) takes StatusColor, any other
+    /// Colours a status text: a flight in the air (Active, En Route) takes StatusColor, any other
     /// status NotActiveLightStatus, from the app's current colour scheme.
     /// </summary>
     public class StatusToTextColorConverter : IValueConverter
@@ -14,7 +14,7 @@ namespace FlightsTracker.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var status = value as string;
-            var key = status == "Active" || status == "En Rote" ? "StatusColor" : "NotActiveLightStatus";
+            var key = status == "Active" || status == "En Route" ? "StatusColor" : "NotActiveLightStatus";
             return StyleManager.GetAppResource<Color>(key);
         }
 

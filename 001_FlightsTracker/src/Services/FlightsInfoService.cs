@@ -19,22 +19,23 @@ namespace FlightsTracker.Services
 
 		public IEnumerable<AirPort> GetFilterAirport(String query)
 		{
+			SQLiteConnection conn = null;
 			try
 			{
-				var conn = _sqlite.GetAirportConnection();
+				conn = _sqlite.GetAirportConnection();
 
 				// Matches from the start of the name or code, e.g. "Lon" finds "London ...". A
 				// null query becomes "%" and matches every row.
 				var airports = conn.Query<AirPort>("select * from airport_list where name like ? or fs like ?",
 				                                   query + "%", query + "%");
 
-				// The connection is closed only on success; on an exception it is left open.
 				conn.Close();
 				return airports;
 			}
 			catch(Exception ex)
 			{
 				ErrorsTracker.TrackError(ex, ex.Message, null, "GetFilterAirport", "FlightsInfoService", 29);
+				conn?.Close();
 				// Returns null on failure rather than an empty list, so callers must check for it.
 				return null;
 			}
@@ -42,9 +43,10 @@ namespace FlightsTracker.Services
 
 		public IEnumerable<Airline> GetFilterAirline(String query)
 		{
+			SQLiteConnection conn = null;
 			try
 			{
-				var conn = _sqlite.GetAirlineConnection();
+				conn = _sqlite.GetAirlineConnection();
 
 				var airlines = conn.Query<Airline>("select * from airline_list where name like ? or iata like ?",
 				                                   query + "%", query + "%");
@@ -55,6 +57,7 @@ namespace FlightsTracker.Services
 			catch(Exception ex)
 			{
 				ErrorsTracker.TrackError(ex, ex.Message, null, "GetFilterAirline", "FlightsInfoService", 46);
+				conn?.Close();
 				return null;
 			}
 		}

@@ -51,7 +51,15 @@ namespace FlightsTracker.Services
         };
 
         var modified_response = GetModifiedFlightStatusResponse(result);
-        res.SetSuccess(modified_response);
+        // A response without a flight status is reported as an error, not as an empty success.
+        if (modified_response == null)
+        {
+          res.SetError("GetFlightStatsByIDAsync_no_status", "The response holds no flight status.");
+        }
+        else
+        {
+          res.SetSuccess(modified_response);
+        }
       }
       catch (Exception e)
       {
@@ -772,8 +780,8 @@ namespace FlightsTracker.Services
 				flightNumber = firstTrack.carrierFsCode + firstTrack.flightNumber,
 				flightId = firstTrack.flightId,
 				status = firstTrack.status,
-				gate_origin = firstTrack.airportResources.departureGate,
-				gate_destination = firstTrack.airportResources.arrivalGate,
+				gate_origin = firstTrack.airportResources?.departureGate,
+				gate_destination = firstTrack.airportResources?.arrivalGate,
 				DepartureAirport = GetDepartureAirport(response),
 				ArrivalAirport = GetArrivalAirport(response),
 				operationalTimes = new OPTimes

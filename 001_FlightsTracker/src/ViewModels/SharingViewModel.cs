@@ -46,12 +46,15 @@ namespace FlightsTracker.ViewModels
 
         async Task OnShareCommandAsync()
         {
-            // This event is logged on each share tap, before the outcome is known.
-            _analyticsService.TrackEvent("Share_Refuse");
-            // Stays on the page when the share returns false, so the user can try again.
+            // Stays on the page when the share returns false, so the user can try again; only
+            // then is a refusal logged.
             if (await _shareService.ShareContentOnFacebook("title", "description", "https://www.facebook.com/ExampleFlightPage/"))
             {
                 await _navigationService.GoBackAsync();
+            }
+            else
+            {
+                _analyticsService.TrackEvent("Share_Refuse");
             }
         }
         #endregion

@@ -173,7 +173,7 @@ namespace FlightsTracker.Droid
             }
             catch (Exception ex)
             {
-                ex.TrackError("message");
+                ex.TrackError(message);
             }
         }
 

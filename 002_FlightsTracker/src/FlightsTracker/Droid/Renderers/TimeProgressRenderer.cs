@@ -26,15 +26,11 @@ namespace FlightsTracker.Droid.Renderers
 
 			base.OnElementChanged (e);
 			TimeProgressControl element = (TimeProgressControl)e.NewElement;
-			_fillColor = element.FillColor;
-			_emptyColor = element.EmptyColor;
 			var density = Resources.DisplayMetrics.Density;
 			if (density != 0)
 			{
 				RADIUS *= density;
 			}
-
-			Element.BackgroundColor = Color.Transparent;
 
 			if (e.OldElement != null)
 			{
@@ -46,6 +42,12 @@ namespace FlightsTracker.Droid.Renderers
 				// Subscribe
 				e.NewElement.PropertyChanged += Handle_PropertyChanged;
 				element = (TimeProgressControl)e.NewElement;
+				// Colours and progress are read from the control as it is now; later changes
+				// come through Handle_PropertyChanged.
+				_fillColor = element.FillColor;
+				_emptyColor = element.EmptyColor;
+				_progress = element.TimeProgress;
+				Element.BackgroundColor = Color.Transparent;
 			}
 		}
 
@@ -91,6 +93,13 @@ namespace FlightsTracker.Droid.Renderers
 
 		void Handle_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
+			if (e.PropertyName == "FillColor" || e.PropertyName == "EmptyColor")
+			{
+				var view = sender as TimeProgressControl;
+				_fillColor = view.FillColor;
+				_emptyColor = view.EmptyColor;
+				this.Invalidate();
+			}
 			if (e.PropertyName == "TimeProgress")
 			{
 				var view = sender as TimeProgressControl;
