@@ -278,8 +278,7 @@ namespace FlightsTracker
 
             // set alarming: the minutes in the message count to the tracked arrival or
             // departure, and to none when that time is missing.
-            DateTime.TryParse(item.isArrival == 1 ? item.arrivalTime : item.departureTime, out DateTime trackedEventTime);
-            TimeSpan difference = trackedEventTime == default(DateTime) ? TimeSpan.Zero : trackedEventTime.Subtract(DateTime.Now);
+            TimeSpan difference = DateTime.TryParse(item.isArrival == 1 ? item.arrivalTime : item.departureTime, out DateTime trackedEventTime) ? trackedEventTime.Subtract(DateTime.Now) : TimeSpan.Zero;
 
             DependencyService.Get<AlarmNotification>().setAlarm(int.Parse(item.flightId), fireMins, "Flight " + item.flightId + " will be landed/departed in " + Functions.getTimeFormatByMins((int)difference.TotalMinutes) + " minutes.");
 
