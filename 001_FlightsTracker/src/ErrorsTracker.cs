@@ -56,11 +56,9 @@ namespace FlightsTracker
                 allValues += "_" + item;
             }
 
-            var message = allValues;
-
             // Spaces are stripped so the whole message forms one event name, e.g.
             // "ErrorMessage_Save_IOException".
-            message = message.Replace(" ", "");
+            var message = allValues.Replace(" ", "");
 
             _analyticsService.TrackEvent("ErrorMessage" + message);
         }

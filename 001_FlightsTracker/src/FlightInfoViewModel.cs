@@ -591,7 +591,7 @@ namespace FlightsTracker
             if (correctResult)
             {
                 // The duration is in seconds. Example: 2700 gives a 45 minute drive.
-                _drivingTime = TimeSpan.FromSeconds((int)distanceResult.Result.Rows[0].Elements[0].Duration.Value);
+                _drivingTime = TimeSpan.FromSeconds(distanceResult.Result.Rows[0].Elements[0].Duration.Value);
                 DrivingTimeCounter = _drivingTime;
             }
             else

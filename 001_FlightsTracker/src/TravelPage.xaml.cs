@@ -153,7 +153,7 @@ namespace FlightsTracker {
 					needTimeLabel.Text = mapElements.duration.text;
 					// Converts seconds to whole minutes and truncates. For example, 1799 s becomes
 					// 29 minutes.
-					int driveMins = (int)(mapElements.duration.value / 60); //mins
+					int driveMins = mapElements.duration.value / 60; //mins
 
 					int remindMins = 0;
 					if(traveling.isArrival == 1)
